@@ -71,7 +71,7 @@ public class CamCtrl : MonoBehaviour
     }
     private void FixedUpdate()
     {
-        if (SceneControl.GameState != GameState.Paused)
+        if (SceneControl.GameState != State.Menu)
         {
             // Depth follows the target's z scaled by zMultiplier, then capped at maxZ. For
             // example, z 4 with multiplier 0.5 gives 2, and a cap of 1.5 turns that into 1.5.
