@@ -24,11 +24,12 @@ static class Game
         .Select(o => o.GetComponent<TMP_Text>()).Where(t => t != null).Select(t => t.text).ToArray();
     public static T Find<T>(string name = null) where T : Component => Host.Objects
         .Where(o => o.activeInHierarchy && (name == null || o.name == name)).Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
-    public static Button Response(string text) => Host.Objects.Where(o => o.activeInHierarchy && o.GetComponent<TMP_Text>()?.text == text)
+    public static Button Response(string text) => Host.Objects.Where(o => o.activeInHierarchy && o.GetComponent<TMP_Text>()?.text.StartsWith(text) == true)
         .Select(o => o.transform.parent.GetChild(0).GetComponent<Button>()).First();
     public static Image Bar(string name) => Find<Image>(name);
     public static AudioControl Audio => AudioControl.instance;
     public static int Scene => SceneManager.GetActiveScene().buildIndex;
 
+    public static void Click(string response) { Host.Click(Response(response)); Host.Run(0.02f); }
     public static void Walk(string key, float seconds) { Host.Hold(key); Host.Run(seconds); Host.Release(key); }
 }
