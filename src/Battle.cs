@@ -60,7 +60,7 @@ public class Battle : MonoBehaviour
 
     // Remaining lesovik's health, from 4 (full) down to 0
     private float lesovikHealthAmount;
-    public float LesovikHealthAmount;
+    public float LesovikHealthAmount { get { return lesovikHealthAmount; } }
 
     // List that contains the x dimension of created instances of thorn weapon. 
     // New positions are checked against this value in order to maintain acceptable 

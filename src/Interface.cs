@@ -531,6 +531,7 @@ public class Interface : MonoBehaviour
     {
         audioControl.SetEffectsVolume(_volume);
         utility.SetEffectsVolume(_volume);
+        if (sceneControl.EffectsVolumeChange != null) { sceneControl.EffectsVolumeChange(_volume); }
     }
 
     public void SetMusicVolumeSliderValue(float _value)

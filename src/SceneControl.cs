@@ -463,11 +463,11 @@ public class SceneControl : MonoBehaviour
 
     public void UnsetMenuState()
     {
-        // With a dialogue present but inactive, neither branch runs, so the state and timeScale 0
-        // remain.
-        if (utility.CurrentDialogue!=null)
+        // An active dialogue goes back to talking; otherwise, after a dialogue has ended too, play
+        // resumes.
+        if (utility.CurrentDialogue!=null && utility.CurrentDialogue.IsActive)
         {
-            if (utility.CurrentDialogue.IsActive) { gameState = State.Talk; Time.timeScale = 1f; }
+            gameState = State.Talk; Time.timeScale = 1f;
         }
         else { gameState = State.Play; Time.timeScale = 1f; currentPlayerChar.SwitchCanMove(true); }
     }
