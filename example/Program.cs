@@ -42,6 +42,7 @@ public static class Program
     public static void Main()
     {
         Host.Start(Scenes.BuildList());
+        Host.Run(0.02f);
         Print();
         string line;
         while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
