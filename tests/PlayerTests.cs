@@ -15,6 +15,14 @@ public class PlayerTests
         return deep;
     }
 
+    static void DoubleJump(float gap)
+    {
+        Host.Press("space");
+        Host.Run(gap);
+        Host.Press("space");
+        Host.Run(3f);
+    }
+
     [Fact]
     public void WalksFacesJumpsAndSwingsTheAxeAgainOnlyAfterTheSwing()
     {
@@ -51,10 +59,7 @@ public class PlayerTests
         Game.Start(0, l => Spring(l));
         Host.Run(0.1f);
         Assert.Equal(Color.white, Game.Bar("Springs").color);
-        Host.Press("space");
-        Host.Run(0.06f);
-        Host.Press("space");
-        Host.Run(3f);
+        DoubleJump(0.06f);
         Assert.Equal(1, Player.ProximityIndex);
         Assert.Equal(10f, At.z);
         Assert.Equal(-0.2f, At.y, 1);
@@ -67,19 +72,13 @@ public class PlayerTests
     public void ASecondPressTooLateOrOffASpringKeepsTheLayer()
     {
         Game.Start(0, l => Spring(l));
-        Host.Press("space");
-        Host.Run(0.34f);
-        Host.Press("space");
-        Host.Run(3f);
+        DoubleJump(0.34f);
         Assert.Equal(0, Player.ProximityIndex);
 
         Game.Start(0);
         Host.Run(0.1f);
         Assert.NotEqual(Color.white, Game.Bar("Springs").color);
-        Host.Press("space");
-        Host.Run(0.06f);
-        Host.Press("space");
-        Host.Run(3f);
+        DoubleJump(0.06f);
         Assert.Equal(0, Player.ProximityIndex);
     }
 

@@ -11,8 +11,7 @@ namespace UnityEngine.InputSystem
     public class InputActionMap
     {
         readonly List<InputAction> actions = new List<InputAction>();
-        public string name { get; }
-        public InputActionMap(string name) { this.name = name; }
+        public InputActionMap(string name) { }
         public InputAction AddAction(string name, InputActionType type = InputActionType.Button, string binding = null)
         {
             InputAction action = new InputAction(name);
@@ -60,7 +59,6 @@ namespace UnityEngine.InputSystem
         }
         public void Enable() { isEnabled = true; }
         public void Disable() { isEnabled = false; }
-        public bool enabled => isEnabled;
 
         public T ReadValue<T>() where T : struct
         {

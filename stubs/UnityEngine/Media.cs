@@ -58,7 +58,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
         public float GetFloat(string name) => parameters.TryGetValue(name, out float v) ? v : 0;
-        public int GetInteger(string name) => (int)GetFloat(name);
         public void SetTrigger(string name)
         {
             triggers.Add(name);
@@ -118,7 +117,6 @@ namespace UnityEngine.Video
         /// <summary>The clip's length in seconds, set by the scene.</summary>
         public double length;
         double played = -1;
-        public bool isPlaying => played >= 0;
         public void Play() { played = 0; }
 
         internal override void Tick(float dt)

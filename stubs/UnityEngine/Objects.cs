@@ -19,7 +19,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object o) => ReferenceEquals(this, o);
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
 
         public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Clone(original, parent, null, null);
@@ -291,7 +290,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Error.WriteLine(message); }
-        internal static void LogException(Exception e) { Console.Error.WriteLine(e); World.errors.Add(e); }
+        internal static void LogException(Exception e) { Console.Error.WriteLine(e); }
     }
 
     public static class Application
