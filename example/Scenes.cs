@@ -144,7 +144,7 @@ public static class Scenes
         Host.Set(level.Player, "deadPrefab", Host.Prefab("PlayerCorpse"));
         Host.Set(level.Player, "moveSpeed", 15f);
 
-        Box("Ground", "Untagged", new Vector3(0, -5, 0), new Vector2(200, 2), false);
+        Box("Ground", "Respawn", new Vector3(0, -5, 0), new Vector2(200, 2), false);
         return level;
     }
 

@@ -183,6 +183,7 @@ public class Boss : MonoBehaviour
         gameObject.GetComponent<SpriteRenderer>().color = Color.clear;
 
         healthCollider.enabled = false;
+        audioControl.BossIsJustKilled();
 
         // Spawn a dead enemy
         SpawnDeadBoss();

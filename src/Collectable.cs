@@ -67,6 +67,7 @@ public class Collectable : MonoBehaviour
                     // Adds slightly more than one unit so that a full life is restored.
                     _phealth += 1.1f;   // Для полноценного восполнения жизни   
                     utlity.SetPlayerHealth(true, _phealth);
+                    playerCharComp.InitialHealthhUpdate();
                     break;
 
                 case TypeOfCollectable.Jump:

@@ -334,8 +334,8 @@ public class SceneControl : MonoBehaviour
 
     public void ContinueWithTaskCompletion()
     {
-        TaskCompletion();
         ContinuePlaying();
+        TaskCompletion();
     }
 
     public void OpenGates()

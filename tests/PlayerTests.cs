@@ -74,6 +74,9 @@ public class PlayerTests
         Game.Start(0, l => Spring(l));
         DoubleJump(0.34f);
         Assert.Equal(0, Player.ProximityIndex);
+        Game.Walk("d", 0.5f);
+        DoubleJump(0.06f);
+        Assert.Equal(0, Player.ProximityIndex);
 
         Game.Start(0);
         Host.Run(0.1f);
@@ -160,6 +163,7 @@ public class PlayerTests
         Assert.NotNull(Game.Find<SpriteRenderer>("PlayerCorpse(Clone)"));
         Assert.Equal(State.GameOver, SceneControl.GameState);
         Host.Run(3f);
+        Assert.Equal(-3f, Game.Find<Transform>("PlayerCorpse(Clone)").position.y, 1);
         Assert.Contains("Game over", Game.Texts);
         Assert.Equal("GameOver", Game.Audio.player.clip.name);
         Host.Run(4f);

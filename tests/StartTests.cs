@@ -17,11 +17,12 @@ public class StartTests
         Assert.False(Scenes.ForestInfo.Visited);
 
         Host.Click(Game.Find<Button>("Settings"));
-        Host.Slide(Game.Find<Slider>("MusicSlider"), 0.3f);
+        Assert.Equal((0.8f, 0.8f), (Game.Find<Slider>("MusicSlider").value, Game.Find<Slider>("EffectsSlider").value));
+        Host.Slide(Game.Find<Slider>("MusicSlider"), 0f);
         Host.Slide(Game.Find<Slider>("EffectsSlider"), 0.4f);
         Host.Click(Game.Find<Button>("Back"));
         Assert.Null(Game.Find<Slider>("MusicSlider"));
-        Assert.Equal(0.3f, Game.Audio.music.volume);
+        Assert.Equal(0f, Game.Audio.music.volume);
         Assert.Equal(0.4f, Game.Audio.boss.volume);
         Assert.Equal(0.4f, Scenes.Utility.GetEffectsVolume());
 

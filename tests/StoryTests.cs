@@ -83,8 +83,18 @@ public class StoryTests
     public void TheLastTaskOfAComicSceneShowsItsPicturesAndCloseComicsResumesAndOpensTheGates()
     {
         SceneInfo comicScene = Scenes.Info("Comic", 1f, true, 0);
-        Game.Start(1, l => { Task(l); Host.Set(l.Control, "gates", new[] { Scenes.Gate(l, 2, 40) }); }, comicScene);
-        Game.Walk("d", 0.4f);
+        Game.Start(2, l =>
+        {
+            Task(l);
+            GameObject npc = new GameObject("Npc");
+            npc.AddComponent<Animator>();
+            Host.Set(Scenes.Npc(l, 1, 12), "Npc", npc);
+            Host.Set(l.Control, "gates", new[] { Scenes.Gate(l, 2, 40) });
+        }, comicScene);
+        Game.Walk("d", 0.8f);
+        Game.Click("Hello!");
+        Game.Click("I will find it for you.");
+        Assert.True(Game.Find<Animator>("Npc").WasTriggered("sleep"));
         Assert.Equal(State.Talk, SceneControl.GameState);
         Assert.Equal(~(1 << 6), Camera.main.cullingMask);
         Assert.NotNull(Game.Find<Transform>("ComicsRawImage(Clone)"));
@@ -184,6 +194,8 @@ public class StoryTests
         BossScene();
         Assert.NotEqual(Color.white, Game.Bar("Lantern").color);
         Game.Click("Kill");
+        Assert.Equal("Boss4", Game.Audio.boss.clip.name);
+        Assert.True(Game.Audio.boss.isPlaying);
         Assert.Equal(Color.clear, boss.GetComponent<SpriteRenderer>().color);
         Assert.NotNull(Game.Find<SpriteRenderer>("Debris(Clone)"));
         Assert.True(hint.transform.GetChild(0).gameObject.activeInHierarchy);

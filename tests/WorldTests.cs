@@ -122,6 +122,8 @@ public class WorldTests
         Game.Walk("d", 0.3f);
         Assert.Equal(1f, Game.Bar("Health").fillAmount);
         Assert.Equal("LifeSound", Game.Audio.effects.clip.name);
+        Player.Health.Damage(0.3f);
+        Assert.Equal(0.7f, Game.Bar("Health").fillAmount, 3);
         Game.Walk("d", 0.3f);
         Assert.Equal(2f, Player.transform.localScale.y);
         Game.Walk("d", 0.25f);
