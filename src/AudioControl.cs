@@ -157,6 +157,7 @@ public class AudioControl : MonoBehaviour
             // does nothing and the general music is not restarted.
             music.Stop();
             music.clip = musicClip;
+            music.loop = true;
             music.Play();
         }
     }
@@ -173,9 +174,7 @@ public class AudioControl : MonoBehaviour
     {
         if(narrator.isPlaying)
         {
-            // This stops the effects track, not the narrator, so a narrator clip already playing
-            // is cut by the Play call below instead.
-            effects.Stop();
+            narrator.Stop();
         }
         narrator.clip = gateOpenClip;
         narrator.loop = false;

@@ -311,6 +311,7 @@ public class Battle : MonoBehaviour
                 {
                     // After the scales time limit ends, the fight returns to the thorn phase.
                     scalesAnimator.SetTrigger("idle");
+                    scalesAnimator.speed = 1f;
                     SetPhase_Thorn();
                 }
                 else

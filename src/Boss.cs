@@ -276,14 +276,14 @@ public class Boss : MonoBehaviour
 
     public void PlayAttackSoundA()
     {
-        audioControl.boss.clip = audioControl.bossSounds[5];
+        audioControl.boss.clip = audioControl.bossSounds[attack01SoundIndex];
         audioControl.boss.loop = false;
         audioControl.boss.Play();
     }
 
     public void PlayAttackSoundB()
     {
-        audioControl.boss.clip = audioControl.bossSounds[6];
+        audioControl.boss.clip = audioControl.bossSounds[attack02SoundIndex];
         audioControl.boss.loop = false;
         audioControl.boss.Play();
     }

@@ -118,10 +118,10 @@ public class Dialogue : MonoBehaviour
         if (dialogueIndex >= 500)   // its a grandma index
         {
             
-            // Picks one of the first four lines and copies it over every entry. This changes the
-            // loaded Response asset in place, so later calls see only that line, and Content needs
-            // at least four entries.
+            // Picks one of the first four lines and copies it over every entry of a copy, so the
+            // loaded Response asset keeps all its lines; Content needs at least four entries.
             int _index1 = Random.Range(0, 4);
+            responseList[0] = Instantiate(responseList[0]);
 
             for (int i = 0; i < responseList[0].Content.Length; i++)
             { responseList[0].Content[i] = responseList[0].Content[_index1]; }
@@ -158,13 +158,13 @@ public class Dialogue : MonoBehaviour
     }
     public RectTransform DialogueParentPosition(int _index)
     {
-        // A new 600 by 300 object is created on every call, even when a configured parent replaces
-        // it.
+        // A new 600 by 300 object is created on every call, and destroyed when a configured parent
+        // replaces it.
         RectTransform parent = new GameObject().AddComponent<RectTransform>();
         parent.sizeDelta = new Vector2(600f, 300f);
 
         if (dialogueParentPositions.Length > 0 && _index < dialogueParentPositions.Length && dialogueParentPositions[_index] != null)
-        { parent = dialogueParentPositions[_index]; }
+        { Destroy(parent.gameObject); parent = dialogueParentPositions[_index]; }
         else
         { 
             Debug.Log("There is no reference dimensions for the dialogue parent. So you are using default dimensions");

@@ -95,7 +95,7 @@ public class Interface : MonoBehaviour
         }
 
         //Comic UI Preparation
-        if (sceneControl.SceneAdditionalInfo.WithComics)
+        if (sceneControl != null && sceneControl.SceneAdditionalInfo.WithComics)
         {
             comicsRawImage = Instantiate(Resources.Load<GameObject>("ComicsRawImage"), this.transform);
             comicsRawImage.SetActive(false);
@@ -276,6 +276,7 @@ public class Interface : MonoBehaviour
         SetDialogueParentTransforms(utility.CurrentDialogue.DialogueParentPosition(_index));
 
         //Display the responses(buttons) from the NPC and add them to response parent
+        (dialogueParent.GetComponent<Image>()).enabled = true;
         Response[] responses = utility.CurrentDialogue.ResponseOfIndex(_index);
         if (responses.Length != 0)
         {

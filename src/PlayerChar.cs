@@ -471,6 +471,7 @@ public class PlayerChar : MonoBehaviour
     }
     private void Destroyed()
     {
+        enabled = false;
         audioControl.player.clip = audioControl.playerSounds[3];
         audioControl.player.Play();
 

@@ -203,6 +203,7 @@ public class StoryTests
         Assert.Equal(Color.white, Game.Bar("Lantern").color);
         Assert.True(Scenes.Utility.BossTasks.Single().killMade);
         Assert.Equal("GeneralMusic", Game.Audio.music.clip.name);
+        Assert.True(Game.Audio.music.loop);
         Assert.Equal(State.Play, SceneControl.GameState);
     }
 
@@ -281,10 +282,45 @@ public class StoryTests
         Dialogue keeper = null;
         Game.Start(0, l => keeper = Scenes.Npc(l, 503, 50));
         Scenes.Utility.CurrentDialogue = keeper;
-        string[] lines = keeper.ResponseOfIndex(0).Single().Content;
-        Assert.Single(lines.Distinct());
-        string key = lines[0].Substring("Key 4: ".Length);
-        Assert.Equal("____________" + key + ", ____________", Game.Find<TMPro.TextMeshPro>().text);
-        Assert.Equal(lines, keeper.ResponseOfIndex(0).Single().Content);
+        for (int asked = 0; asked < 2; asked++)
+        {
+            string[] lines = keeper.ResponseOfIndex(0).Single().Content;
+            Assert.Single(lines.Distinct());
+            string key = lines[0].Substring("Key 4: ".Length);
+            Assert.Equal("____________" + key + ", ____________", Game.Find<TMPro.TextMeshPro>().text);
+        }
+    }
+
+    [Fact]
+    public void AnEmptyResponseHidesTheBackgroundOnlyWhileItIsShown()
+    {
+        Game.Start(0, l => Scenes.Npc(l, 7, 5));
+        Game.Walk("d", 0.5f);
+        UnityEngine.UI.Image background = Game.Bar("DialogueParent(Clone)");
+        Assert.False(background.enabled);
+        Host.Click(background.transform.GetChild(0).GetChild(0).GetComponent<UnityEngine.UI.Button>());
+        Host.Run(0.02f);
+        Assert.Contains("Go on.", Game.Texts);
+        Assert.True(background.enabled);
+    }
+
+    [Fact]
+    public void AnInterfaceWithoutSceneControlStillShowsDialogues()
+    {
+        Scenes.NewAssets();
+        Interface face = null;
+        Dialogue npc = null;
+        Host.Start(("Talk", () =>
+        {
+            GameObject canvas = new GameObject("Canvas");
+            canvas.AddComponent<RectTransform>();
+            face = canvas.AddComponent<Interface>();
+            Host.Set(face, "utility", Scenes.Utility);
+            npc = Scenes.Npc(new Scenes.Level { Face = face }, 1, 0);
+        }));
+        Host.Run(0.02f);
+        Scenes.Utility.CurrentDialogue = npc;
+        face.UpdateDialogueButtons(0, Response.Instruction.None);
+        Assert.Contains("Hello! Can you help me?", Game.Texts);
     }
 }
