@@ -77,21 +77,21 @@ public class AudioControl : MonoBehaviour
     }
 
     // Setting music volume
-    public void SetMusicVolume(float _float)
+    public void SetMusicVolume(float _volume)
     {
-        music.volume = _float;
+        music.volume = _volume;
     }
 
     // Setting effects volume
-    public void SetEffectsVolume(float _float)
+    public void SetEffectsVolume(float _volume)
     {
         // Background is included here so volume applies to every track except music.
-        narrator.volume = _float;
-        player.volume = _float;
-        effects.volume = _float;
-        boss.volume = _float;
-        background.volume = _float;
-        damageables.volume = _float;
+        narrator.volume = _volume;
+        player.volume = _volume;
+        effects.volume = _volume;
+        boss.volume = _volume;
+        background.volume = _volume;
+        damageables.volume = _volume;
     }
 
     public void PauseEffects()

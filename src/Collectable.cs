@@ -63,10 +63,10 @@ public class Collectable : MonoBehaviour
 
                 case TypeOfCollectable.Life:
 
-                    float _phealth = utlity.GetPlayerHealth();
+                    float playerHealth = utlity.GetPlayerHealth();
                     // Adds slightly more than one unit so that a full life is restored.
-                    _phealth += 1.1f;   // Для полноценного восполнения жизни   
-                    utlity.SetPlayerHealth(true, _phealth);
+                    playerHealth += 1.1f;   // Для полноценного восполнения жизни   
+                    utlity.SetPlayerHealth(true, playerHealth);
                     playerCharComp.InitialHealthhUpdate();
                     break;
 

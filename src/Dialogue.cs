@@ -120,14 +120,14 @@ public class Dialogue : MonoBehaviour
             
             // Picks one of the first four lines and copies it over every entry of a copy, so the
             // loaded Response asset keeps all its lines; Content needs at least four entries.
-            int _index1 = Random.Range(0, 4);
+            int keyIndex = Random.Range(0, 4);
             responseList[0] = Instantiate(responseList[0]);
 
             for (int i = 0; i < responseList[0].Content.Length; i++)
-            { responseList[0].Content[i] = responseList[0].Content[_index1]; }
+            { responseList[0].Content[i] = responseList[0].Content[keyIndex]; }
 
             int grandmaIndex = dialogueIndex - 500;
-            utility.AddKeyToGrandmaCode(_index1, grandmaIndex);
+            utility.AddKeyToGrandmaCode(keyIndex, grandmaIndex);
             iFace.DisplayGrandmaCode();
         }
         return responseList.ToArray();
@@ -152,9 +152,9 @@ public class Dialogue : MonoBehaviour
             { adjacentAnimations[_index].SetActive(true); }
         }
     }
-    public void ColliderSwitch(bool _bool)
+    public void ColliderSwitch(bool _enabled)
     {
-        colldr.enabled = _bool;
+        colldr.enabled = _enabled;
     }
     public RectTransform DialogueParentPosition(int _index)
     {

@@ -38,8 +38,8 @@ public class Health : MonoBehaviour
         current = max;
     }
 
-    public void SetHealth(float _float)
+    public void SetHealth(float _health)
     {
-        current = _float;
+        current = _health;
     }
 }

@@ -574,18 +574,18 @@ public class PlayerChar : MonoBehaviour
             {
                 // The child's local z acts as a code. -1400, 1000 and 1400 set camera offsets, and
                 // any other value makes the camera follow that child.
-                float xCoord = _coll.transform.GetChild(0).transform.localPosition.z;
+                float actionCode = _coll.transform.GetChild(0).transform.localPosition.z;
 
-                if (xCoord == -1400)
+                if (actionCode == -1400)
                 {
                     camCtrl.StartOffsettingCamera(-14f);
                 }
-                else if (xCoord == 1000)
+                else if (actionCode == 1000)
                 {
                     camCtrl.StartOffsettingCamera(0f);
 
                 }
-                else if (xCoord == 1400)
+                else if (actionCode == 1400)
                 {
                     camCtrl.StartOffsettingCamera(14f);
                 }
@@ -601,20 +601,20 @@ public class PlayerChar : MonoBehaviour
                 // The child's local y acts as a code. 1 means scales, 1000 means an automatic
                 // layer jump, 0 toggles the chase, and any other value is used as the new move
                 // speed.
-                float xCoord = _coll.transform.GetChild(0).transform.localPosition.y;
+                float actionCode = _coll.transform.GetChild(0).transform.localPosition.y;
 
-                if (xCoord == 1f)
+                if (actionCode == 1f)
                 {
                     isOnScales = true;
 
                 }
-                else if (xCoord == 1000)
+                else if (actionCode == 1000)
                 {
                     ProximityJumpAutomatically();
                     // The auto-jump trigger is destroyed so it fires only once.
                     Destroy(_coll.gameObject);
                 }
-                else if (xCoord == 0)
+                else if (actionCode == 0)
                 {
                     if (utility.ChaseSwitch != null)
                     {
@@ -623,7 +623,7 @@ public class PlayerChar : MonoBehaviour
                 }
                 else
                 {
-                    moveSpeed = xCoord;
+                    moveSpeed = actionCode;
                     animator.SetFloat("multiplier", moveSpeed * 0.1f);
                 }
 
@@ -643,8 +643,8 @@ public class PlayerChar : MonoBehaviour
         }
         else if(_coll.gameObject.CompareTag("PlayerAction"))
         {
-            float xCoord = _coll.transform.GetChild(0).transform.localPosition.y;
-            if (xCoord == 1f)
+            float actionCode = _coll.transform.GetChild(0).transform.localPosition.y;
+            if (actionCode == 1f)
             {
                 isOnScales = false;
 
@@ -659,22 +659,22 @@ public class PlayerChar : MonoBehaviour
     public void InitialHealthhUpdate()
     {
         float persistentHealth;
-        bool soreLoading;
+        bool healthChanged;
 
         // Stored health outside [0, 1] is treated as a fresh start at full health 1.
         if (utility.PlayerHealth < 0 || utility.PlayerHealth > 1f)
         {
             persistentHealth = 1f;
-            soreLoading = true;
+            healthChanged = true;
         }
         else
         {
             persistentHealth = utility.PlayerHealth;
-            soreLoading = false;
+            healthChanged = false;
         }
 
         health.Current = persistentHealth;
-        utility.SetPlayerHealth(soreLoading, health.Current);
+        utility.SetPlayerHealth(healthChanged, health.Current);
     }
 
     #region INPUTS

@@ -19,9 +19,9 @@ public class Utility : ScriptableObject
     /// The health hook always fires, even when _changed is false, so listeners can be refreshed
     /// with the stored value unchanged.
     /// </summary>
-    public void SetPlayerHealth(bool _changed, float _float)
+    public void SetPlayerHealth(bool _changed, float _health)
     {
-        if(_changed){playerHealth = _float;}
+        if(_changed){playerHealth = _health;}
         PlayerHealthUpdate(playerHealth);
     }
 
