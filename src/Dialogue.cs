@@ -126,8 +126,7 @@ public class Dialogue : MonoBehaviour
             for (int i = 0; i < responseList[0].Content.Length; i++)
             { responseList[0].Content[i] = responseList[0].Content[keyIndex]; }
 
-            int grandmaIndex = dialogueIndex - 500;
-            utility.AddKeyToGrandmaCode(keyIndex, grandmaIndex);
+            utility.AddKeyToGrandmaCode(keyIndex, GrandmaIndex());
             iFace.DisplayGrandmaCode();
         }
         return responseList.ToArray();

@@ -34,7 +34,6 @@ public class Falling : MonoBehaviour
     private float destructionTimer;
     private float initialTimeInterval;
     private SceneControl sceneControl;
-    private GameObject prefab;
     private Transform playerCharTransform;
 
 
@@ -124,11 +123,10 @@ public class Falling : MonoBehaviour
     {
         if (playerCharTransform != null)
         {
-            prefab = gameObject;
             // The copy comes from the current object while it is still frozen, because simulation
             // is turned on only afterwards. The copy repeats the cycle, which gives a falling
             // loop.
-            Instantiate(prefab);
+            Instantiate(gameObject);
             rigBody.simulated = true;
             foreach (Collider2D collider in colliders)
             { collider.enabled = true; }

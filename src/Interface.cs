@@ -101,8 +101,7 @@ public class Interface : MonoBehaviour
             comicsRawImage.SetActive(false);
         }
 
-        GameObject tempDialogueParent = Resources.Load<GameObject>("DialogueParent");
-        dialogueParent = Instantiate(tempDialogueParent, this.transform).transform;
+        dialogueParent = Instantiate(Resources.Load<GameObject>("DialogueParent"), this.transform).transform;
         dialogueParent.gameObject.SetActive(false);
         dialogueResponsePrefab = Resources.Load<GameObject>("DialogueResponsePrefab");
     }
@@ -165,8 +164,7 @@ public class Interface : MonoBehaviour
 
     private CanvasGroup CreateCanvas(GameObject _go)
     {
-        CanvasGroup result = _go.GetComponent<CanvasGroup>();
-        return result;
+        return _go.GetComponent<CanvasGroup>();
     }
 
     private void AssignListenersToMenuButtons()
@@ -337,8 +335,7 @@ public class Interface : MonoBehaviour
     private void UpdateCodeKeyInput(Utility.Key _key)
     {
         // Each key is appended with two spaces before it, so the text starts with a leading gap.
-        string currentText = fightFinishPanelText.text + "  " + _key.ToString();
-        fightFinishPanelText.text = currentText;
+        fightFinishPanelText.text = fightFinishPanelText.text + "  " + _key.ToString();
     }
     public void StartCodeInputAttempt()
     {
@@ -568,8 +565,7 @@ public class Interface : MonoBehaviour
         {
             codeHintText = Instantiate(Resources.Load<GameObject>("codeHintText")).GetComponent<TextMeshPro>();
         }
-        string code = utility.CodeAsString();
-        codeHintText.text = code;
+        codeHintText.text = utility.CodeAsString();
     }
 
     //Lantern/Springs icon dealing with flickering when the player if they have the springs value or not

@@ -707,8 +707,7 @@ public class SceneControl : MonoBehaviour
 
         if (sceneAdditionalInfo.StartScenePanelPic!=null) 
         {
-            Sprite _picture = sceneAdditionalInfo.StartScenePanelPic;
-            iFace.StartScenePanelShow(_text, _picture);
+            iFace.StartScenePanelShow(_text, sceneAdditionalInfo.StartScenePanelPic);
         }
         else { iFace.StartScenePanelShow(_text); }     
     }

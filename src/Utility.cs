@@ -271,9 +271,7 @@ public class Utility : ScriptableObject
         {
             for(int i = 0; i < grandmaCode.Length; i++)
             {
-                string hint;
-                hint = (grandmaCode[i] != Key.None) ? grandmaCode[i].ToString() + ", " : "____";
-                codeString += hint;
+                codeString += (grandmaCode[i] != Key.None) ? grandmaCode[i].ToString() + ", " : "____";
             }
         }
         
